@@ -1,0 +1,7 @@
+namespace U3DTools.Assets
+{
+    public interface IByteAble
+	{
+		byte[] GetBytes();
+	}
+}

@@ -1,0 +1,7 @@
+namespace U3DTools.UISystem
+{
+    public interface IUILuaTableHelp
+    {
+        void CallFunction(string func);
+    }
+}

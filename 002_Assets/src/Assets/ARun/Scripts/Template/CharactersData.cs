@@ -1,0 +1,9 @@
+using U3DTools.StaticData;
+
+namespace ARunGame
+{
+    public class CharactersData : StaticDataBase<uint, SingleCharacterData>
+    {
+        public CharactersData(string fileData) : base(fileData) { }
+    }
+}

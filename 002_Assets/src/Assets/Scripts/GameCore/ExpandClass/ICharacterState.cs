@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ARunGame
+{
+    interface ICharacterState : IState
+    {
+        bool CanAttack();
+    }
+}

@@ -1,0 +1,10 @@
+using System.Runtime.CompilerServices;
+
+namespace ARunGame
+{
+    public interface IMeshBakerHelper
+    {
+        void OnShowUp();
+        void OnHide();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System;
+
+namespace ARunGame
+{
+    public interface IModelScanEffect
+    {
+        void StartEffect(Action onOver);
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace ARunGame
+{
+    public interface IMoveEffect
+    {
+        void EffectStart();
+        void EffectStop();
+    }
+}

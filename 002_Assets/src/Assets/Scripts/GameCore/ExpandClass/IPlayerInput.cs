@@ -1,0 +1,10 @@
+namespace ARunGame
+{
+    interface IPlayerInput
+    {
+        float GetXAxis();
+        bool GetJumpDown();
+        bool GetJumpClick();
+        bool GetAttackClick();
+    }
+}

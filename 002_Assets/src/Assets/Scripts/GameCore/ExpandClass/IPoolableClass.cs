@@ -1,0 +1,7 @@
+namespace ARunGame
+{
+    public interface IPoolableClass
+    {
+        void Reset();
+    }
+}

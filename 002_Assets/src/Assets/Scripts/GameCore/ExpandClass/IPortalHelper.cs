@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ARunGame
+{
+    public interface IPortalHelper
+    {
+        Renderer GetPortalRenderer();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ARunGame
+{
+    public interface ITrailStoper
+    {
+        void StopTrail();
+
+        void StartTrail();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ARunGame
+{
+    public class GridBottom : GridBlockBase
+    {
+        public GridBottom(SingleSceneMap map) : base(map)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ARunGame
+{
+	public class AttackAnimationHelper : MonoBehaviour {
+
+		public Transform attackTarget;
+	}
+}

@@ -1,0 +1,8 @@
+using U3DTools.StaticData;
+
+namespace ARunGame
+{
+	public class SingleEquipAttribute : SingleAttributeAbleBase
+    {
+    }
+}

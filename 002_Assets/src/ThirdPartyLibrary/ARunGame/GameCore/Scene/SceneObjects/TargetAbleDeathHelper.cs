@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace ARunGame
+{
+    public class TargetAbleDeathHelper : MonoBehaviour
+    {
+        public uint deathResourceID;
+
+    }
+}
