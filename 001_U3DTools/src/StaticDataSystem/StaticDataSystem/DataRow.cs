@@ -33,49 +33,49 @@ namespace U3DTools.StaticData
             return this[m_iPullIndex++];
         }
 
-        public void Pull(out byte t)
+        public void Pull(ref byte t)
         {
             var s = Pull();
             t = Convert.ToByte(s);
         }
 
-        public void Pull(out float t)
+        public void Pull(ref float t)
         {
             var s = Pull();
             t = Convert.ToSingle(s);
         }
 
-        public void Pull(out UInt16 t)
+        public void Pull(ref UInt16 t)
         {
             var s = Pull();
             t = Convert.ToUInt16(s);
         }
 
-        public void Pull(out bool t)
+        public void Pull(ref bool t)
         {
-            int boolean;
-            Pull(out boolean);
+            int boolean = 0;
+            Pull(ref boolean);
             t = Convert.ToBoolean(boolean);
         }
 
-        public void Pull(out UInt32 t)
+        public void Pull(ref UInt32 t)
         {
             var s = Pull();
             t = Convert.ToUInt32(s);
         }
 
-        public void Pull(out int t)
+        public void Pull(ref int t)
         {
             var s = Pull();
             t = Convert.ToInt32(s);
         }
 
-        public void Pull(out string t)
+        public void Pull(ref string t)
         {
             t = Pull();
         }
 
-        public void Pull<T>(out T t) where T : struct
+        public void Pull<T>(ref T t) where T : struct
         {
             if (!typeof(T).IsEnum) throw new Exception("T is not enum!");
             var s = Pull();

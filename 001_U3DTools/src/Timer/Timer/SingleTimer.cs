@@ -315,6 +315,15 @@ namespace U3DTools.TimerSystem
             return this;
         }
 
+        /// <summary>
+        /// 单次延时(无回调).
+        /// </summary>
+        /// <param name="time">Time.</param>
+        public SingleTimer OneShot(float time)
+        {
+            return OneShot(time, null);
+        }
+
         public SingleTimer PreFrame(float time, System.Action<float> onTimer)
         {
             PreFrameTimerEvent pf = new PreFrameTimerEvent(time, onTimer);

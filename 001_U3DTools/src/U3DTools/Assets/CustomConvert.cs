@@ -13,7 +13,7 @@ namespace U3DTools.Assets
 			return BitConverter.GetBytes(v);
 		}
 
-		public static byte[] GetBytes(int v)
+		public static byte[] GetBytes(this int v)
 		{
 			return BitConverter.GetBytes(v);
 		}
@@ -28,7 +28,7 @@ namespace U3DTools.Assets
 			return BitConverter.GetBytes(v);
 		}
 
-		public static byte[] GetBytes(long v)
+		public static byte[] GetBytes(this long v)
 		{
 			return BitConverter.GetBytes(v);
 		}
@@ -48,7 +48,7 @@ namespace U3DTools.Assets
 			return BitConverter.GetBytes(v);
 		}
 
-		public static byte[] GetBytes(bool v)
+		public static byte[] GetBytes(this bool v)
 		{
 			return BitConverter.GetBytes(v);
 		}
@@ -72,7 +72,7 @@ namespace U3DTools.Assets
 			return buffer;
 		}
 
-		public static byte GetByte(List<byte> list)
+		public static byte GetByte(this List<byte> list)
 		{
 			return TakeBytes(list, sizeof(byte))[0];
 		}
@@ -83,7 +83,7 @@ namespace U3DTools.Assets
 			return BitConverter.ToUInt32(buffer, 0);
 		}
 
-		public static int GetInt32(List<byte> list)
+		public static int GetInt32(this List<byte> list)
 		{
 			byte[] buffer = TakeBytes(list, sizeof(int));
 			return BitConverter.ToInt32(buffer, 0);
@@ -107,7 +107,7 @@ namespace U3DTools.Assets
 			return BitConverter.ToUInt64(buffer, 0);
 		}
 
-		public static long GetInt64(List<byte> list)
+		public static long GetInt64(this List<byte> list)
 		{
 			byte[] buffer = TakeBytes(list, sizeof(long));
 			return BitConverter.ToInt64(buffer, 0);
@@ -125,7 +125,7 @@ namespace U3DTools.Assets
 			return BitConverter.ToDouble(buffer, 0);
 		}
 
-		public static bool GetBoolean(List<byte> list)
+		public static bool GetBoolean(this List<byte> list)
 		{
 			byte[] buffer = TakeBytes(list, sizeof(bool));
 			return BitConverter.ToBoolean(buffer, 0);

@@ -373,7 +373,7 @@ namespace ARunGame
 			}).DoDirectly((f) =>
 			              {
 				m_cCharGameObjectControl.SetCharEquipState(m_lstCharacterIDs[m_iSelectedIndex], true);
-				UIManager.instance.ShowDialog((ushort)eDialog.eDialog_IngameUI);
+				UIManager.instance.ShowDialog((ushort)DialogType.eDialogType_IngameUI);
 				GameManager.instance.StartRun();
 			});
 		}

@@ -617,8 +617,8 @@ namespace ARunGame
         public void OnWallRunScore(bool isLeft, uint dis)
         {
             ScoreChange(m_dwScorePerWallRun * dis);
-            ShowScreenNum(isLeft ? eEffectShowType.eEffectShowType_eff_show_LeftWallRun :
-                eEffectShowType.eEffectShowType_eff_show_RightWallRun, m_dwScorePerWallRun * dis);
+            ShowScreenNum(isLeft ? eEffectShowType.eEffectShowType_eff_show_LWallText :
+                eEffectShowType.eEffectShowType_eff_show_RWallText, m_dwScorePerWallRun * dis);
         }
 
         public void OnTriggerJumpScore()

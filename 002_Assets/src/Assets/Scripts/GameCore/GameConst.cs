@@ -194,4 +194,15 @@ namespace ARunGame
         eOperationType_Sensor,
         eOperationType_Key,
     }
+
+    //C#打开的对话框ID(Lua注册对话框时使用同样的ID)
+    public enum DialogType
+    {
+        eDialogType_None = 0,
+        eDialogType_IngameUI,
+        eDialogType_ResurrectionChoice,
+        eDialogType_NormalWin,
+        eDialogType_NormalLose,
+        eDialogType_ResultWindow,
+    }
 }

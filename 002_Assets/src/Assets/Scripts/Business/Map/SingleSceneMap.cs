@@ -364,8 +364,8 @@ namespace ARunGame
                 GridBottom bottom = new GridBottom(this);
                 bottom.SetGrid(offset.x, offset.y + set.lstY[curObj], offset.z + BOTTOM_LENGTH * curObj);
                 bottom.SetLength((uint)(BOTTOM_LENGTH * 10000));
-                bottom.SetType((eObjectType)set.lstType[curObj]);
-                bottom.SetResoureceID(StaticDataManager.instance.gridStylesData.GetResourceIDByType((eObjectType)set.lstType[curObj], m_wStyleID));
+                bottom.SetType(set.lstType[curObj]);
+                bottom.SetResoureceID(StaticDataManager.instance.gridStylesData.GetResourceIDByType(set.lstType[curObj], m_wStyleID));
                 bottom.SetShowFunc(LuaManagerHelper.instance.CallLuaFunc.Invoke("GetShowTable", new object[1] { 0 }));
                 bottom.ShowAnimateTable(null);
 
