@@ -47,7 +47,7 @@ namespace ARunGame
                 this.Init(byteData);
                 PlayerDailyTask.CheckDailyRefresh();
             }
-            
+            StaticDataManager.instance.resourcesData.SetDisplayQuality(this.DisplayQuality);
         }
 
         private void OnLateUpdate()
@@ -195,6 +195,7 @@ namespace ARunGame
         public void SetDisplayQuality(int quality)
         {
             this.DisplayQuality = (eDisplayDuality)quality;
+            StaticDataManager.instance.resourcesData.SetDisplayQuality(this.DisplayQuality);
             this.SaveFile();
         }
 

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace ARunGame.Tests
+{
+    // The game keeps its state in singletons: each test starts from an empty scene, no instances and a
+    // fresh persistentDataPath.
+    static class Game
+    {
+        // Asserts, errors and exceptions that the game logged since the last reset.
+        public static readonly List<string> Problems = new List<string>();
+
+        class Recorder : ILogHandler
+        {
+            public void LogFormat(LogType logType, UnityEngine.Object context, string format, params object[] args)
+            {
+                string line = string.Format("[{0}] {1}", logType, string.Format(format, args));
+                if (logType != LogType.Log && logType != LogType.Warning)
+                    Problems.Add(line);
+                Console.WriteLine(line);
+            }
+
+            public void LogException(Exception exception, UnityEngine.Object context) { Problems.Add(exception.ToString()); }
+        }
+
+        public static void Reset()
+        {
+            PlayerLoop.Reset();
+            Problems.Clear();
+            Debug.logger.logHandler = new Recorder();
+            foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                    if (f.FieldType == t && !f.IsInitOnly && !f.IsLiteral)
+                        f.SetValue(null, null);
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ARunGameTests", Guid.NewGuid().ToString("N"));
+            Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        }
+    }
+}
