@@ -39,5 +39,13 @@ namespace ARunGame.Tests
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ARunGameTests", Guid.NewGuid().ToString("N"));
             Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         }
+
+        // What the example does: the main scene's objects, the start on a game object, the first frame.
+        public static void Start()
+        {
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scene/Main"));
+            new GameObject("GameStart").AddComponent<GameStart>();
+            PlayerLoop.Step();
+        }
     }
 }

@@ -191,6 +191,19 @@ namespace UnityEngine
 
     public class Sprite : Object { }
 
+    // Global shader properties, kept for whoever reads them back.
+    public static class Shader
+    {
+        static readonly Dictionary<string, float> s_dicFloats = new Dictionary<string, float>();
+
+        public static void SetGlobalFloat(string name, float value) { s_dicFloats[name] = value; }
+        public static float GetGlobalFloat(string name)
+        {
+            float v;
+            return s_dicFloats.TryGetValue(name, out v) ? v : 0f;
+        }
+    }
+
     public class Material : Object
     {
         public Texture mainTexture;

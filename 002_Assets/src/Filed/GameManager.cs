@@ -219,6 +219,7 @@ namespace ARunGame
 
 			m_transCamera.position = destination + pos;
 			playerControl.CharacterControl.SetPos(destination + characterPos);
+			playerControl.CharacterControl.InitCharControl();
 			m_transCamera.position = playerControl.GetPlayerPos() + PlayerCharacterControl.PlayerCharacterStateBase.CAMERA_POS;
 		}
 

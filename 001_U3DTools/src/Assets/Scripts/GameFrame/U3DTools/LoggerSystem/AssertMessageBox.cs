@@ -19,6 +19,8 @@ namespace U3DTools.LoggerSystem
 
         public void ShowAssertBox(string context, Action _callback)
         {
+            Debug.LogErrorFormat("Assert : {0}", context);
+            _callback();
         }
     }
 }
