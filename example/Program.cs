@@ -20,11 +20,12 @@ static class Program
 
     static int Main(string[] args)
     {
-        Application.persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "ARunGame-example", Guid.NewGuid().ToString("N"));
+        string folder = args.FirstOrDefault(a => !a.StartsWith("--"));
+        Application.persistentDataPath = folder ?? Path.Combine(Path.GetTempPath(), "ARunGame-example", Guid.NewGuid().ToString("N"));
         UnityEngine.Random.InitState(7);
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scene/Main"));
-        new GameObject("GameStart").AddComponent<GameStart>();
-        Frames(0.5f);
+        new GameObject("GameStart").AddComponent<GameStart>().ReleaseMode = args.Contains("--release");
+        PlayerLoop.RunUntil(() => Shown("Home"), 600);
 
         Say("Turn the carousel to the next runner, buy and select it");
         MainSceneTouchEvent touch = GameObject.Find("MainSceneTouchEvent").GetComponent<MainSceneTouchEvent>();
@@ -44,15 +45,15 @@ static class Program
         MainScene.instance.StartInfinityGameRun();
         PlayerLoop.RunUntil(() => Shown("IngameUI"), 600);
         Run(90f);
-        if (Shown("IngameUI"))
-        {
-            Say("Quit the run from the pause menu");
-            GameManager.instance.PauseGame();
-            GameManager.instance.OnGameOver();
-        }
         if (Shown("ResurrectionChoice"))
         {
             Say("Give up instead of reviving");
+            GameManager.instance.OnGameOver();
+        }
+        else if (Shown("IngameUI"))
+        {
+            Say("Quit the run from the pause menu");
+            GameManager.instance.PauseGame();
             GameManager.instance.OnGameOver();
         }
         Frames(0.5f);

@@ -47,5 +47,18 @@ namespace ARunGame.Tests
             Assert.True(Locked(4001002));
             Assert.Empty(Game.Problems);
         }
+    
+
+        [Fact]
+        public void A_release_mode_start_loads_the_tables_scripts_and_assets_from_streaming_assets()
+        {
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scene/Main"));
+            new GameObject("GameStart").AddComponent<GameStart>().ReleaseMode = true;
+
+            Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("Home") != null, 600));
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Lua", "Main.txt")));
+            Assert.NotNull(MainScene.instance.GetCharGameObjectControl().GetCharObject(4001001));
+            Assert.Empty(Game.Problems);
+        }
     }
 }

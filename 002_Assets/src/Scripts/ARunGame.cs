@@ -133,6 +133,11 @@ namespace ARunGame
             m_eDisplayDuality = quality;
         }
 
+        public uint[] GetIDs()
+        {
+            return new List<uint>(m_dicData.Keys).ToArray();
+        }
+
         public string GetResource(uint id)
         {
             UnityEngine.Debug.AssertFormat(m_dicData.ContainsKey(id), "Do not contain key : {0} in resource", id);

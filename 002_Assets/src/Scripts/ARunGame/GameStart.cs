@@ -33,6 +33,19 @@ namespace ARunGame
             m_bStarted = true;
 
             StaticDataManager.instance.Init();
+            if (ReleaseMode)
+            {
+                //发布模式下先加载全部资源包
+                foreach (uint id in StaticDataManager.instance.resourcesData.GetIDs())
+                    AssetsManager.instance.CacheAsset(id);
+                AssetsManager.instance.StartCacheAsset(StartGame);
+            }
+            else
+                StartGame();
+        }
+
+        void StartGame()
+        {
             LuaManager.instance.Init();
             TalkingDataHelper.instance.talkingData.OnStart(AppID, ChannelID);
             PlayerManager.instance.InitPlayerManager();

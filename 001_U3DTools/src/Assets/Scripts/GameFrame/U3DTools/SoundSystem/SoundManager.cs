@@ -42,6 +42,8 @@ namespace U3DTools.SoundSystem
 
             GameObject objSoundParent = new GameObject("SoundParent");
             m_objSoundParent = objSoundParent.transform;
+
+            U3DTools.Utility.SupportBehaviour.instance.m_deleOnUpdate += OnUpdate;
         }
 
         private void OnUpdate()
