@@ -11,6 +11,7 @@ using UnityEngine;
 static class Program
 {
     const float FRAME = 1f / 60f;
+    const ushort HOME_DIALOG = 6;   // the UI's own id for its home dialog (Resources/Lua/UI.txt)
 
     static void Frames(float seconds) { PlayerLoop.RunUntil(() => false, (int)(seconds / FRAME)); }
 
@@ -58,7 +59,7 @@ static class Program
         }
         Frames(0.5f);
         Say("Result shown: " + Shown("ResultWindow") + "; take it");
-        UIManager.instance.ShowDialog((ushort)6);
+        UIManager.instance.ShowDialog(HOME_DIALOG);
         Frames(0.5f);
 
         Say("Story scene 1001001");
@@ -73,7 +74,7 @@ static class Program
             Run(90f);
         }
         Say("Win shown: " + Shown("NormalWin") + ", lose shown: " + Shown("NormalLose"));
-        UIManager.instance.ShowDialog((ushort)6);
+        UIManager.instance.ShowDialog(HOME_DIALOG);
         Frames(0.5f);
         PlayerLoop.Quit();
 

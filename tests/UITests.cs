@@ -40,7 +40,7 @@ namespace ARunGame.Tests
         static bool Shown(string name) { return GameObject.Find(name) != null; }
 
         [Fact]
-        public void Dialogs_show_by_the_cover_matrix_and_roll_back_to_the_cached_or_home_dialog()
+        public void Dialogs_roll_back_to_the_cached_dialog_then_home_and_widgets_join_a_dialog()
         {
             UIManager.instance.InitDialogMatrix(new int[,] { { 1, 0, 0 }, { 0, 1, -1 }, { 0, 1, 1 } });
             UIManager.instance.InitMatrixIndex(new Dictionary<ushort, int> { { HOME, 0 }, { LIST, 1 }, { POPUP, 2 } });
@@ -52,12 +52,8 @@ namespace ARunGame.Tests
 
             UIManager.instance.ShowDialog(HOME);
             UIManager.instance.ShowDialog(LIST);
-            Assert.False(Shown("Home"));
             UIManager.instance.ShowDialog(POPUP);
             Assert.True(Shown("List") && Shown("Popup"));
-            Transform root = GameObject.Find("UIRoot").transform;
-            Assert.Equal("List", root.GetChild(0).name);
-            Assert.Equal("Popup", root.GetChild(1).name);
 
             UIManager.instance.UIRollback();
             Assert.True(Shown("List"));

@@ -197,11 +197,6 @@ namespace UnityEngine
         static readonly Dictionary<string, float> s_dicFloats = new Dictionary<string, float>();
 
         public static void SetGlobalFloat(string name, float value) { s_dicFloats[name] = value; }
-        public static float GetGlobalFloat(string name)
-        {
-            float v;
-            return s_dicFloats.TryGetValue(name, out v) ? v : 0f;
-        }
     }
 
     public class Material : Object

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace ARunGame
@@ -135,7 +136,7 @@ namespace ARunGame
 
         public uint[] GetIDs()
         {
-            return new List<uint>(m_dicData.Keys).ToArray();
+            return m_dicData.Keys.ToArray();
         }
 
         public string GetResource(uint id)
