@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using U3DTools.Assets;
 using U3DTools.LoggerSystem;
@@ -53,10 +54,9 @@ namespace ARunGame
             //地图物体和中景建筑由对象池实例化
             foreach (uint id in StaticDataManager.instance.gridStylesData.GetAllResources())
                 ObjectPoolManager.instance.CacheObject(id, 5, 200, 5);
-            foreach (uint id in StaticDataManager.instance.midBuildingData.GetLeftBuildings())
-                ObjectPoolManager.instance.CacheObject(StaticDataManager.instance.midBuildingData.GetValue(id).ResourceID, 2, 20, 2);
-            foreach (uint id in StaticDataManager.instance.midBuildingData.GetRightBuildings())
-                ObjectPoolManager.instance.CacheObject(StaticDataManager.instance.midBuildingData.GetValue(id).ResourceID, 2, 20, 2);
+            MidBuildingData mids = StaticDataManager.instance.midBuildingData;
+            foreach (uint id in mids.GetLeftBuildings().Concat(mids.GetRightBuildings()))
+                ObjectPoolManager.instance.CacheObject(mids.GetValue(id).ResourceID, 2, 20, 2);
             ObjectPoolManager.instance.CacheObject(OBSTACLE_BREAK_EFFECT, 2, 20, 2);
 
             foreach (uint id in StaticDataManager.instance.charactersData.GetIDs())
