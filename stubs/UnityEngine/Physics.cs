@@ -29,7 +29,11 @@ namespace UnityEngine
             return pts;
         }
 
-        public override Bounds bounds { get { return Bounds.FromPoints(WorldCorners()); } }
+        // As in Unity, a disabled collider or one of an inactive game object has empty bounds.
+        public override Bounds bounds
+        {
+            get { return enabled && gameObject.activeInHierarchy ? Bounds.FromPoints(WorldCorners()) : new Bounds(); }
+        }
     }
 
     public enum QueryTriggerInteraction

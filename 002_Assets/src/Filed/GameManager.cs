@@ -127,10 +127,10 @@ namespace ARunGame
 			m_cCurveHelper.ChangeCurve(0, 0);
 			bulletControl.Dispose();
 			bulletControl = null;
-			mapManager.Dispose();
-			mapManager = null;
 			playerControl.Dispose();
 			playerControl = null;
+			mapManager.Dispose();
+			mapManager = null;
 			Timer.instance.ClearTimer();
 			m_transCamera.eulerAngles = PlayerCharacterControl.PlayerCharacterStateBase.CAMERA_ROTATE;
 			SoundManager.instance.StopBGSound();

@@ -34,6 +34,9 @@ namespace ARunGame
             m_bStarted = true;
 
             StaticDataManager.instance.Init();
+            //存档的画面质量要在加载资源包之前生效
+            TalkingDataHelper.instance.talkingData.OnStart(AppID, ChannelID);
+            PlayerManager.instance.InitPlayerManager();
             if (ReleaseMode)
             {
                 //发布模式下先加载全部资源包
@@ -48,8 +51,6 @@ namespace ARunGame
         void StartGame()
         {
             LuaManager.instance.Init();
-            TalkingDataHelper.instance.talkingData.OnStart(AppID, ChannelID);
-            PlayerManager.instance.InitPlayerManager();
 
             //地图物体和中景建筑由对象池实例化
             foreach (uint id in StaticDataManager.instance.gridStylesData.GetAllResources())

@@ -419,6 +419,7 @@ namespace ARunGame
 			cTrans.localPosition = Vector3.zero;
 			animate.Play("Idle");
 			EnableTouch();
+			SoundManager.instance.PlayBGSound(90102);
 		}
 		
 		private Vector3 m_v3CachedPos;

@@ -7,6 +7,7 @@ using U3DTools.Assets;
 using U3DTools.FileSystem;
 using U3DTools.Utility;
 using U3DTools.UISystem;
+using U3DTools.SoundSystem;
 
 namespace ARunGame
 {
@@ -48,6 +49,7 @@ namespace ARunGame
                 PlayerDailyTask.CheckDailyRefresh();
             }
             StaticDataManager.instance.resourcesData.SetDisplayQuality(this.DisplayQuality);
+            SoundManager.instance.SetBGSoundToggle(this.MusicToggle);
         }
 
         private void OnLateUpdate()
@@ -202,6 +204,7 @@ namespace ARunGame
         public void SetMusicToggle(bool b)
         {
             this.MusicToggle = b;
+            SoundManager.instance.SetBGSoundToggle(b);
             this.SaveFile();
         }
    
@@ -258,8 +261,9 @@ namespace ARunGame
                 }
                 else
                 {
-                    PlayerItem pItem = new PlayerItem(id, cValue);
+                    PlayerItem pItem = new PlayerItem(id, 0);
                     pItem.Init();
+                    pItem.ItemChange(cValue, plus);
                     m_lstPlayerItems.Add(pItem);
                 }
             }

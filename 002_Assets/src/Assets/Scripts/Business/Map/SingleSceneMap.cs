@@ -400,6 +400,8 @@ namespace ARunGame
                         GridItem item = new GridItem(this);
                         InitSingleGridObject(gridObject, item, offset);
                         item.SetItemType(gridObject.Type);
+                        if (m_cMapManager.GetDoubleGoldState())
+                            SetDoubleGold(item, true);
                         m_lstItems.Add(item);                        
                         break;
                     case eGridObjectType.eGridObjectType_Trigger:
@@ -1043,6 +1045,27 @@ namespace ARunGame
                 m_lstItems[i].SetMagnetState(true);
                 m_lstItems[i].SetNeedTime(1);
             }
+        }
+
+        /// <summary>
+        /// 双倍金币: 开启时地图上的小金币变为大金币, 结束时变回
+        /// </summary>
+        public void SetDoubleGoldState(bool b)
+        {
+            for (int i = 0; i < m_lstItems.Count; i++)
+                SetDoubleGold(m_lstItems[i], b);
+        }
+
+        private void SetDoubleGold(GridItem item, bool b)
+        {
+            if (item.type % 10 != (int)eItemType.SmallGold)
+                return;
+            int type = item.type - (int)eItemType.SmallGold + (int)(b ? eItemType.BigGold : eItemType.SmallGold);
+            item.SetResoureceID(StaticDataManager.instance.gridStylesData.GetResourceIDByType(type, m_wStyleID));
+            if (b)
+                item.SetToBigGold();
+            else
+                item.SetToSmallGold();
         }
 
         public void MagnetItem(Vector3 pos)

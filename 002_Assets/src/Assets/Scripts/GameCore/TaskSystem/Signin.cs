@@ -58,10 +58,11 @@ namespace ARunGame
             m_byDay = list.GetByte();
             m_dtLastSignDay = new DateTime(list.GetInt64());
             m_bLastSigned = list.GetBoolean();
-            if (CheckCanSignin() && m_bLastSigned && (++m_byDay) > RESET_COUNT)
+            if (CheckCanSignin() && m_bLastSigned)
             {
                 m_bLastSigned = false;
-                m_byDay = 1;
+                if ((++m_byDay) > RESET_COUNT)
+                    m_byDay = 1;
                 PlayerManager.instance.SaveFile();
             }
         }

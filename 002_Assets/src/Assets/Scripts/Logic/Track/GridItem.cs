@@ -45,12 +45,16 @@ namespace ARunGame
 
         private void RefreshModel()
         {
+            if (!GetInitState())
+                return;
             Transform trans = m_transSelf.parent;
             Vector3 pos = m_transSelf.localPosition;
             Vector3 ladj = m_transSelf.localEulerAngles;
+            bool active = m_objSelf.activeSelf;
             Destroy();
             m_objSelf = ObjectPoolManager.instance.InstantiateObject(resourceID, pos, ladj, trans, true);
             m_transSelf = m_objSelf.transform;            
+            m_objSelf.SetActive(active);
         }
 
         public void SetNeedTime(float f)

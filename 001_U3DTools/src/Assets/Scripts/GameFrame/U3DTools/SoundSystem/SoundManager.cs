@@ -58,9 +58,27 @@ namespace U3DTools.SoundSystem
             }
         }
 
+        private uint m_dwBGSoundID = 0;
+        private bool m_bBGSoundOn = true;
+
+        /// <summary>
+        /// 背景音乐开关: 关闭时停止并保持静音, 打开时重新播放当前背景音乐
+        /// </summary>
+        public void SetBGSoundToggle(bool on)
+        {
+            m_bBGSoundOn = on;
+            if (on && m_dwBGSoundID != 0)
+                PlayBGSound(m_dwBGSoundID);
+            else
+                StopBGSound();
+        }
+
         public void PlayBGSound(uint id)
         {
             StopBGSound();
+            m_dwBGSoundID = id;
+            if (!m_bBGSoundOn)
+                return;
 
             //Get sound index
             int idx = -1;
