@@ -13,12 +13,15 @@ namespace ARunGame.Tests
     {
         // Asserts, errors and exceptions that the game logged since the last reset.
         public static readonly List<string> Problems = new List<string>();
+        // Every line that the game logged since the last reset.
+        public static readonly List<string> Lines = new List<string>();
 
         class Recorder : ILogHandler
         {
             public void LogFormat(LogType logType, UnityEngine.Object context, string format, params object[] args)
             {
                 string line = string.Format("[{0}] {1}", logType, string.Format(format, args));
+                Lines.Add(line);
                 if (logType != LogType.Log && logType != LogType.Warning)
                     Problems.Add(line);
                 Console.WriteLine(line);
@@ -31,6 +34,7 @@ namespace ARunGame.Tests
         {
             PlayerLoop.Reset();
             Problems.Clear();
+            Lines.Clear();
             Debug.logger.logHandler = new Recorder();
             foreach (Type t in typeof(GameManager).Assembly.GetTypes())
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
@@ -46,6 +50,18 @@ namespace ARunGame.Tests
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scene/Main"));
             new GameObject("GameStart").AddComponent<GameStart>();
             PlayerLoop.Step();
+        }
+
+        public static bool Shown(string dialog) { return GameObject.Find(dialog) != null; }
+
+        // A second start on the same save, as when the player starts the game again.
+        public static void Restart()
+        {
+            PlayerLoop.Step();
+            string persistent = Application.persistentDataPath;
+            Reset();
+            Application.persistentDataPath = persistent;
+            Start();
         }
     }
 }
