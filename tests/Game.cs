@@ -44,24 +44,25 @@ namespace ARunGame.Tests
             Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         }
 
-        // What the example does: the main scene's objects, the start on a game object, the first frame.
-        public static void Start()
+        // What the example does: the main scene's objects, the start on a game object, the frames until Home.
+        public static void Start(bool release = false)
         {
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scene/Main"));
-            new GameObject("GameStart").AddComponent<GameStart>();
+            new GameObject("GameStart").AddComponent<GameStart>().ReleaseMode = release;
             PlayerLoop.Step();
+            PlayerLoop.RunUntil(() => Shown("Home"), 600);
         }
 
         public static bool Shown(string dialog) { return GameObject.Find(dialog) != null; }
 
         // A second start on the same save, as when the player starts the game again.
-        public static void Restart()
+        public static void Restart(bool release = false)
         {
             PlayerLoop.Step();
             string persistent = Application.persistentDataPath;
             Reset();
             Application.persistentDataPath = persistent;
-            Start();
+            Start(release);
         }
     }
 }

@@ -75,12 +75,7 @@ namespace ARunGame
 		{
 			m_bIsDoubleGold = b;
 			foreach (KeyValuePair<uint, SingleSceneMap> kvp in m_dicSceneMaps)
-			{
-				if (!m_lstNeedRemove.Contains(kvp.Key))
-					kvp.Value.SetDoubleGoldState(b);
-			}
-			for (int i = 0; i < m_lstNeedAddMap.Count; i++)
-				m_lstNeedAddMap[i].SetDoubleGoldState(b);
+				kvp.Value.SetDoubleGoldState(b);
 		}
 
 		//determine whether is in unlimited mode
