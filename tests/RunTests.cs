@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ARunGame;
 using U3DTools.UISystem;
 using UnityEngine;
@@ -87,6 +88,53 @@ namespace ARunGame.Tests
             Game.Restart();
             Assert.Equal(score, PlayerManager.instance.HighScore);
             Assert.Equal(10000 + score / 20, PlayerManager.instance.Gold);
+            Assert.Empty(Game.Problems);
+        }
+
+        [Fact]
+        public void A_paused_run_stands_still_until_it_is_resumed()
+        {
+            FieldInfo runTime = typeof(GameManager).GetField("m_fRunTime", BindingFlags.Instance | BindingFlags.NonPublic);
+            StartRun(0);
+            Assert.True(RunUntil(() => Ran(20)));
+            GameManager.instance.PauseGame();
+            uint distance = Runner.GetRunDistance(), score = Runner.GetRunningScore();
+            object time = runTime.GetValue(GameManager.instance);
+            PlayerLoop.RunUntil(() => false, 60);
+            Assert.Equal(distance, Runner.GetRunDistance());
+            Assert.Equal(score, Runner.GetRunningScore());
+            Assert.Equal(time, runTime.GetValue(GameManager.instance));
+
+            GameManager.instance.ResumeGame();
+            Assert.True(RunUntil(() => Ran(distance + 5)));
+            Assert.Empty(Game.Problems);
+        }
+
+        [Fact]
+        public void The_guides_show_once_on_a_new_save_and_at_their_metres_of_the_first_scene()
+        {
+            Assert.Contains(Game.Lines, l => l.StartsWith("[Log] Guide 1:"));
+            Assert.False(PlayerManager.instance.pGuide.CheckGuideState(eGameGuideEntrance.eGameGuideEntrance_FirstEnterGame));
+            int selected = MainScene.instance.GetSelectedIndex();
+            MainSceneTouchEvent touch = GameObject.Find("MainSceneTouchEvent").GetComponent<MainSceneTouchEvent>();
+            touch.OnSwipe(100f);
+            PlayerLoop.RunUntil(() => false, 60);
+            Assert.NotEqual(selected, MainScene.instance.GetSelectedIndex());
+            touch.OnSwipe(-100f);
+            PlayerLoop.RunUntil(() => false, 60);
+            Assert.True(MainScene.instance.CheckCanStart());
+
+            StartRun(1001001);
+            Assert.True(PlayerManager.instance.pGuide.CheckGuideState(eGameGuideEntrance.eGameGuideEntrance_FirstEnterGame));
+            Assert.True(RunUntil(() => Ran(60)));
+            Assert.Single(Game.Lines, l => l.StartsWith("[Log] Guide 2:"));
+            Assert.DoesNotContain(Game.Lines, l => l.StartsWith("[Log] Guide 3:"));
+            Assert.True(RunUntil(() => Game.Shown("NormalWin")));
+            Assert.Single(Game.Lines, l => l.StartsWith("[Log] Guide 2:"));
+            Assert.Single(Game.Lines, l => l.StartsWith("[Log] Guide 3:"));
+
+            Game.Restart();
+            Assert.DoesNotContain(Game.Lines, l => l.StartsWith("[Log] Guide"));
             Assert.Empty(Game.Problems);
         }
 
