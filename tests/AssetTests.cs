@@ -38,6 +38,7 @@ namespace ARunGame.Tests
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "Model", "Weapon"), "{\"Model/Weapon\": {\"name\": \"Updated\"}}");
 
             Assert.True(Cache(4101001));
+            Assert.True(Cache(4101001));
             Assert.True(AssetBundleManager.instance.CheckIsAssetLoaded(5501001));
             Assert.NotNull(AssetsManager.instance.LoadAsset<GameObject>(4101001).GetComponent<CharacterControlHelper>());
             Assert.Equal("Updated", AssetsManager.instance.LoadAsset<GameObject>(5501001).name);

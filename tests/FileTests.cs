@@ -61,11 +61,27 @@ namespace ARunGame.Tests
             Assert.True(System.IO.File.Exists(Path.Combine(Application.persistentDataPath, "d.txt")));
 
             Assert.False(Zip.instance.UnzipBytesData(new byte[] { 1, 2, 3, 4 }));
+            // an entry that climbs out of the folder is refused
+            string outside = Path.GetFileName(Application.persistentDataPath) + ".txt";
+            Assert.False(Zip.instance.UnzipBytesData(ZipOf("../" + outside)));
+            Assert.False(System.IO.File.Exists(Path.Combine(Application.persistentDataPath, "..", outside)));
         }
 
         [Fact]
         public void The_scripts_and_tables_are_unpacked_once_per_version()
         {
+            // a package that is missing, or that cannot be unpacked beside one that can, leaves the version unsaved
+            string streaming = Application.streamingAssetsPath;
+            Application.streamingAssetsPath = Application.persistentDataPath;
+            Assert.True(InitializationManager.instance.CheckNeedInitData());
+            Assert.False(InitializationManager.instance.Process);
+            System.IO.File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "Lua.zip"), new byte[] { 1, 2, 3, 4 });
+            System.IO.File.Copy(Path.Combine(streaming, "Table.zip"), Path.Combine(Application.persistentDataPath, "Table.zip"));
+            Assert.True(InitializationManager.instance.CheckNeedInitData());
+            Assert.False(InitializationManager.instance.Process);
+            Application.streamingAssetsPath = streaming;
+            typeof(InitializationManager).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+
             Assert.True(InitializationManager.instance.CheckNeedInitData());
             Assert.False(InitializationManager.instance.Process);
             Assert.True(System.IO.File.Exists(Path.Combine(Application.persistentDataPath, "Lua", "Main.txt")));

@@ -36,6 +36,7 @@ namespace ARunGame.Tests
                 lent = pools.InstantiateObject(EFFECT, Vector3.zero, Vector3.zero);
             Assert.Equal(6, pools.GetTotalItemCount());
             Assert.Same(first, pools.InstantiateObject(EFFECT, Vector3.zero, Vector3.zero));
+            Assert.Equal("80619_0001", pools.InstantiateObject(EFFECT, Vector3.zero, Vector3.zero).name);
 
             Assert.True(pools.DestroyObject(first));
             Assert.False(first.activeSelf);
@@ -50,6 +51,13 @@ namespace ARunGame.Tests
             PlayerLoop.Step(0.25f);
             Assert.Equal(0, pools.GetPoolCount());
             Assert.True(lent == null);
+
+            // a pool that goes before its preload is done holds up no other pool
+            Assert.True(pools.CacheObject(EFFECT, 5, 6, 1));
+            Assert.True(pools.DisposePool(EFFECT));
+            Assert.True(pools.CacheObject(81001, 2, 6, 1));
+            PlayerLoop.Step(0.25f);
+            Assert.Equal(2, pools.GetTotalItemCount());
         }
     }
 }

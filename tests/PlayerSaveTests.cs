@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ARunGame;
+using U3DTools.Assets;
 using Xunit;
 
 namespace ARunGame.Tests
@@ -26,6 +27,13 @@ namespace ARunGame.Tests
             Assert.Equal(signin.GetBytes(), read.GetBytes());
             Assert.Equal(1, read.GetSigninCount());
             Assert.True(read.CheckCanSignin());
+
+            // a save from before a guide was added has not shown it
+            PlayerGuide guide = new PlayerGuide();
+            guide.Init(new List<byte>(BitConverter.GetBytes(0)));
+            Assert.False(guide.CheckGuideState(eGameGuideEntrance.eGameGuideEntrance_FirstEnterGame));
+            // a string shorter than its field reads back as written
+            Assert.Equal("abc", CustomConvert.GetString(new List<byte>(CustomConvert.GetBytes("abc", 8)), 8));
         }
     }
 }

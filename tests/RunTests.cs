@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using ARunGame;
 using U3DTools.UISystem;
 using UnityEngine;
@@ -88,6 +89,16 @@ namespace ARunGame.Tests
             Game.Restart();
             Assert.Equal(score, PlayerManager.instance.HighScore);
             Assert.Equal(10000 + score / 20, PlayerManager.instance.Gold);
+            Assert.Empty(Game.Problems);
+        }
+
+        [Fact]
+        public void An_infinity_run_builds_again_the_only_mid_building_of_each_side()
+        {
+            typeof(StaticDataManager).GetProperty("midBuildingData").SetValue(StaticDataManager.instance, new MidBuildingData(
+                "8101001\t81001\t1\t50\teMidBuildingType_Left\n8101003\t81003\t1\t50\teMidBuildingType_Right\n"));
+            // on its own thread, so that a pick that never ends fails the test
+            Assert.True(Task.Run(() => { StartRun(0); Assert.True(RunUntil(() => Ran(100))); }).Wait(TimeSpan.FromSeconds(60)));
             Assert.Empty(Game.Problems);
         }
 
@@ -203,6 +214,16 @@ namespace ARunGame.Tests
                 State.eCharacterControlState_WallRun, State.eCharacterControlState_WallDown });
             Assert.DoesNotContain(State.eCharacterControlState_ReviveFly, states);
             Assert.Contains("[Log] Right wall +2", Game.Lines);
+
+            // a second start of the input neither speeds it up nor, after its dispose, leaves it without buttons
+            InputManager.instance.Init();
+            InputManager.instance.SetXAxis(1);
+            PlayerLoop.Step(0.1f);
+            Assert.Equal(0.5f, InputManager.instance.GetXAxis(), 3);
+            InputManager.instance.Dispose();
+            PlayerLoop.Step();
+            InputManager.instance.Init();
+            Assert.True(Game.Shown("InputModule_Btn(Clone)"));
             Assert.Empty(Game.Problems);
         }
 

@@ -31,6 +31,12 @@ namespace ARunGame.Tests
             Assert.Equal(7u, first.RewardID);
             Assert.Equal(eAchievementCondition.eAchievementCondition_Scene_Star, data.GetValue(2).AchievementCondition);
             Assert.Equal(1u, data.GetValue(2).PreviousID);
+
+            // a blank line of a CRLF file is no row, and empty last columns stay columns
+            LanguagesData language = new LanguagesData("1\t2\thello\t\r\n\r\n");
+            Assert.Equal("hello", language.GetString(1));
+            language.SetLanguage(1);
+            Assert.Equal("", language.GetString(1));
         }
 
         static void AssertLookups(StaticDataManager data)

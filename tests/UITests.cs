@@ -62,6 +62,8 @@ namespace ARunGame.Tests
             Assert.True(Shown("Home"));
             Assert.False(Shown("List"));
             Assert.Contains("Popup.OnInvisible", m_lstCalls);
+            UIManager.instance.UIRollback();
+            Assert.True(Shown("Home"));
 
             UIWidget widget = new UIWidget();
             widget.SetResourceID(85001);

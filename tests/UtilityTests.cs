@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using ARunGame.CurveSystem;
 using U3DTools.Cryptography;
 using U3DTools.EasingSystem;
 using UnityEngine;
@@ -26,16 +27,32 @@ namespace ARunGame.Tests
         }
 
         [Fact]
-        public void Easing_curves_move_by_their_change_within_their_duration()
+        public void Easing_curves_go_from_their_start_to_their_end_within_their_duration()
         {
-            Assert.Equal(4.5f, new Linear(2, 10, 4).GetValue(1));
-            Assert.Equal(12f, new Linear(2, 10, 4).GetValue(9));
+            Assert.Equal(4f, new Linear(2, 10, 4).GetValue(1));
+            Assert.Equal(10f, new Linear(2, 10, 4).GetValue(9));
             Assert.Equal(2f, new Linear(2, 10, 4).GetValue(-1));
+            Assert.Equal(10f, new QuadraticEasingIn(2, 10, 2).GetValue(2));
+            Assert.Equal(10f, new QuadraticEasingOut(2, 10, 2).GetValue(2));
+            Assert.Equal(10f, new QuadraticEasingInOut(2, 10, 2).GetValue(2));
             Assert.Equal(2.5f, new QuadraticEasingIn(0, 10, 2).GetValue(1));
             Assert.Equal(7.5f, new QuadraticEasingOut(0, 10, 2).GetValue(1));
             Assert.Equal(1.25f, new QuadraticEasingInOut(0, 10, 2).GetValue(0.5f));
             Assert.Equal(5f, new QuadraticEasingInOut(0, 10, 2).GetValue(1));
             Assert.Equal(8.75f, new QuadraticEasingInOut(0, 10, 2).GetValue(1.5f));
+        }
+
+        [Fact]
+        public void A_bezier_line_bends_by_the_handles_beside_its_points()
+        {
+            BezierLine line = new GameObject("Line").AddComponent<BezierLine>();
+            line.AddCtrlPoint();
+            line.m_lstCtrlPoints[0].position = new Vector3(0, 0, 10);
+            line.AddCtrlPoint();
+            line.m_lstCtrlPoints[1].position = new Vector3(0, 0, 20);
+            line.CalculateCurveLine();
+            Assert.All(line.m_lstCurvePoints, p => Assert.InRange(p.position.z, 10f, 20f));
+            Assert.Equal(new Vector3(0, 0, 20), line.m_lstCurvePoints[line.m_lstCurvePoints.Count - 1].position);
         }
     }
 }

@@ -137,6 +137,9 @@ namespace UnityEngine
         {
             return clips.Select(c => new AnimatorClipInfo { clip = c }).ToArray();
         }
+
+        // The stand-in's clip info is there at once, so there is nothing to evaluate.
+        public void Update(float deltaTime) { }
     }
 
     public class AudioClip : Object

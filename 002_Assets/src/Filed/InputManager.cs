@@ -60,11 +60,11 @@ namespace ARunGame
 
 		public void Init()
 		{
-			SupportBehaviour.instance.m_deleOnUpdate
-				+= new SupportBehaviour.UpdateDelegate(OnUpdate);
 			if (m_bInited == true)
 				return;
 			m_bInited = true;
+			SupportBehaviour.instance.m_deleOnUpdate
+				+= new SupportBehaviour.UpdateDelegate(OnUpdate);
 			m_objInputModule = 
 				GameObject.Instantiate<GameObject>(Resources.Load<GameObject>("InputModule/InputModule_Btn"));
 		}
@@ -74,6 +74,7 @@ namespace ARunGame
 			SupportBehaviour.instance.m_deleOnUpdate
 				-= new SupportBehaviour.UpdateDelegate(OnUpdate);
 			GameObject.Destroy(m_objInputModule);
+			m_bInited = false;
 		}
 
 		//设置水平控制量

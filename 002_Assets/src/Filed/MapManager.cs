@@ -140,8 +140,10 @@ namespace ARunGame
 
 		public MapMidBuilding GetNewMidLeft(int style, Vector3 pos)
 		{
+			//该风格只有一个建筑时可以重复使用
+			int last = System.Array.FindAll(m_arrLeftMidDatas, d => d.Style == style).Length > 1 ? m_iLastLeftMidID : -1;
 			int id = Random.Range(0, m_arrLeftMidDatas.Length);
-			while (id == m_iLastLeftMidID || m_arrLeftMidDatas[id].Style != style)
+			while (id == last || m_arrLeftMidDatas[id].Style != style)
 			{
 				id = Random.Range(0, m_arrLeftMidDatas.Length);
 			}
@@ -154,8 +156,10 @@ namespace ARunGame
 
 		public MapMidBuilding GetNewMidRight(int style, Vector3 pos)
 		{
+			//该风格只有一个建筑时可以重复使用
+			int last = System.Array.FindAll(m_arrRightMidDatas, d => d.Style == style).Length > 1 ? m_iLastRightMidID : -1;
 			int id = Random.Range(0, m_arrRightMidDatas.Length);
-			while (id == m_iLastRightMidID || m_arrRightMidDatas[id].Style != style)
+			while (id == last || m_arrRightMidDatas[id].Style != style)
 			{
 				id = Random.Range(0, m_arrRightMidDatas.Length);
 			}

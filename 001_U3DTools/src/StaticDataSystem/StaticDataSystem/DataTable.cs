@@ -17,8 +17,8 @@ namespace U3DTools.StaticData
             var lines = data.Split('\n');
             for (int i = 0; i < lines.Length; i++)
             {
-                if (lines[i].StartsWith("//") || String.IsNullOrEmpty(lines[i]) || lines[i].StartsWith("\t")) continue;
-                Add(new DataRow(lines[i].Trim()));
+                if (lines[i].StartsWith("//") || String.IsNullOrWhiteSpace(lines[i]) || lines[i].StartsWith("\t")) continue;
+                Add(new DataRow(lines[i].Trim(' ', '\r')));
             }
         }
     }

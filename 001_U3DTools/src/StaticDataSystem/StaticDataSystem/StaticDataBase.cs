@@ -18,7 +18,8 @@ namespace U3DTools.StaticData
             {
                 TValue data = new TValue();
                 data.Init(table[i]);
-                UnityEngine.Debug.AssertFormat(m_dicData.AddKeyValuePair(data.GetKey(), data), "Key : {0} already defined in class : {1}", data.GetKey(), typeof(TValue).Name);
+                bool added = m_dicData.AddKeyValuePair(data.GetKey(), data);
+                UnityEngine.Debug.AssertFormat(added, "Key : {0} already defined in class : {1}", data.GetKey(), typeof(TValue).Name);
             }
         }
 

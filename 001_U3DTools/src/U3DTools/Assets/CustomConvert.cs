@@ -133,7 +133,7 @@ namespace U3DTools.Assets
 
 		public static string GetString(List<byte> list, int len)
 		{
-			return Encoding.UTF8.GetString(TakeBytes(list, len));
+			return Encoding.UTF8.GetString(TakeBytes(list, len)).TrimEnd('\0');
 		}
 	}
 }

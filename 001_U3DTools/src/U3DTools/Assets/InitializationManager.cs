@@ -72,6 +72,8 @@ namespace U3DTools.Assets
 			{
 				bool bStarted = File.instance.LoadFileAsync(szInitPath, OnLoadPackageComplete);
 				Debug.Assert(bStarted, "StartInitFile load file error");
+				if (!bStarted)
+					OnLoadPackageComplete(null);
 			}
 			else
 				OnLoadPackageComplete(File.instance.LoadLocalFile(szInitPath));
@@ -79,8 +81,14 @@ namespace U3DTools.Assets
 		
 		void OnLoadPackageComplete(byte[] fileBytes)
 		{
-			bool bUnzipped = Zip.instance.UnzipBytesData(fileBytes);
+			bool bUnzipped = fileBytes != null && Zip.instance.UnzipBytesData(fileBytes);
 			Debug.Assert(bUnzipped, "Unzip failed!!!");
+			if (!bUnzipped)
+			{
+				//不保存版本, 下次启动时重新解压
+				m_bProcess = false;
+				return;
+			}
 			
 			m_lstNeedInitFiles.RemoveAt(0);
 			if (m_lstNeedInitFiles.Count > 0)

@@ -15,7 +15,8 @@ namespace ARunGame
 
 		public bool CheckGuideState(eGameGuideEntrance gType)
 		{
-			return m_dicGuideState[gType];
+			bool hasOpen;
+			return m_dicGuideState.TryGetValue(gType, out hasOpen) && hasOpen;
 		}
 
 		public void SetGuideState(eGameGuideEntrance gType)

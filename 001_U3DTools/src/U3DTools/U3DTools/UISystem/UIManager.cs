@@ -217,8 +217,12 @@ namespace U3DTools.UISystem
             }
             else
             {
-                UInt16 roll = PopCacheStack();
-                HideDialog(roll);
+                //主界面显示时缓存栈为空
+                if (m_CachedDialogs.Count > 0)
+                {
+                    UInt16 roll = PopCacheStack();
+                    HideDialog(roll);
+                }
                 ShowDialog(m_wHomeUI);
             }
 

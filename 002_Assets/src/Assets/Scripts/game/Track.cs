@@ -73,6 +73,7 @@ namespace ARunGame
         public void Dispose()
         {
             GameObject.Destroy(m_transCamera.gameObject);
+            GameObject.Destroy(m_cRenderTexture);
         }
     }
 }

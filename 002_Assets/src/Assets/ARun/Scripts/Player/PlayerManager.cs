@@ -604,6 +604,7 @@ namespace ARunGame
 
             this.m_lstPlayerScenes[i].ChangeState(type);
             this.m_lstPlayerScenes[i].Pass();
+            this.SaveFile();
             SingleSceneData sSDate = StaticDataManager.instance.sceneData.GetValue(id);
             uint nextSceneID = sSDate.NextSceneID;
             if (nextSceneID == 0) //最后一个场景

@@ -808,7 +808,7 @@ namespace ARunGame
             RemoveSingleOldList(m_lstWalls, z);
             RemoveSingleOldList(m_lstBreakAble, z);
             RemoveSingleOldList(m_lstPortals, z);
-            RemoveSingleOldList(m_lstWalls, z);
+            RemoveSingleOldList(m_lstBosses, z);
         }
 
         /// <summary>
@@ -944,7 +944,7 @@ namespace ARunGame
             float radian = Mathf.Tan(70 * Mathf.Deg2Rad) * pos.z;
             if (Mathf.Abs(pos.x) > radian)
                 return false;
-            if (Mathf.Abs(pos.z) > radian)
+            if (Mathf.Abs(pos.y) > radian)
                 return false;
             return true;
         }

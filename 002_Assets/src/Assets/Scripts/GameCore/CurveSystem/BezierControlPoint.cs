@@ -21,8 +21,8 @@ namespace ARunGame.CurveSystem
         {
             position = p.position;
             rotation = p.rotation;
-            frontPos = p.position + Vector3.left;
-            backPos = p.position + Vector3.right;
+            frontPos = Vector3.left;
+            backPos = Vector3.right;
         }
 
     }

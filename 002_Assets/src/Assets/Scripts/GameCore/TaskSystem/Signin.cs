@@ -36,6 +36,9 @@ namespace ARunGame
         {
             if (!CheckCanSignin())
                 return false;
+            //游戏未重启跨天签到时天数也要前进
+            if (m_bLastSigned && (++m_byDay) > RESET_COUNT)
+                m_byDay = 1;
             m_dtLastSignDay = DateTime.Today;
             m_bLastSigned = true;
             GameDrop drop = (GameDrop)LuaManagerHelper.instance.CallLuaFunc.Invoke("SignInReward", m_byDay);

@@ -38,6 +38,13 @@ namespace ARunGame
             m_cRenderer.sharedMaterial = GameObject.Instantiate(Resources.Load<Material>("Track/TrackMat"));
         }
 
+        public override void Destroy()
+        {
+            //销毁Init时复制的材质
+            GameObject.Destroy(m_cRenderer.sharedMaterial);
+            base.Destroy();
+        }
+
         public void SetPortalImage(RenderTexture texure)
         {
             m_cRenderer.sharedMaterial.mainTexture = texure;

@@ -54,7 +54,7 @@ namespace ARunGame
 
                 Vector3 localPosition = matrixInterval.MultiplyPoint3x4(localInterval);
 
-                Vector3 position = matrixPoint.MultiplyPoint3x4(localPosition);
+                Vector3 position = matrixPoint.MultiplyPoint3x4(localPosition - new Vector3(0f, 0f, p.z));
 
                 MonsterBullet_Straight bullet = new MonsterBullet_Straight(p.GetTrans(), GetAttackModel(), position, rotate, spd,
                     (float)GetTimer() * 0.001f, localPosition, p.singleSceneMap.GetCurveSystem());

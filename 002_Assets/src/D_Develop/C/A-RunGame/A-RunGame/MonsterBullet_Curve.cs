@@ -41,7 +41,7 @@ namespace ARunGame
             m_v3TargetPoint = CurveSystem.CurveSystem.PositionTransfrom(point.position, point.rotation, new Vector3(targetPos.x, targetPos.y, 0f));
             m_targetRotation = point.rotation;
 
-            if (eModel != 0)
+            if (wModel != 0)
                 m_objWarningModel = ObjectPoolManager.instance.InstantiateObject(wModel, m_v3TargetPoint, m_targetRotation.eulerAngles);
         }
 

@@ -29,7 +29,7 @@ namespace ARunGame
             m_fWarningTime = expTime;
             m_dwExplodeModel = eModel;
 
-            if (eModel != 0)
+            if (wModel != 0)
                 m_objWarningModel = ObjectPoolManager.instance.InstantiateObject(wModel, m_v3TargetPoint, m_targetRotation.eulerAngles);
         }
 

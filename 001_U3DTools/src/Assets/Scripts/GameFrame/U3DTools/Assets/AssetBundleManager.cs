@@ -72,8 +72,14 @@ namespace U3DTools.Assets
             if (m_bLoading)
                 return false;
 
-            Debug.Assert(m_lstLoadingList.Count > 0, "m_lstLoadingList.Count > 0");
             Debug.Assert(callback != null, "m_LoadCompleteCallback == null");
+            //全部已缓存, 直接完成
+            if (m_lstLoadingList.Count == 0)
+            {
+                if (callback != null)
+                    callback();
+                return true;
+            }
 
             m_LoadCompleteCallback = callback;
             LoadSingleFile();

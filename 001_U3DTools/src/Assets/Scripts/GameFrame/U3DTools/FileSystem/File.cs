@@ -33,15 +33,17 @@ namespace U3DTools.FileSystem
             }
         }
 
-        public void SaveLocalFile(string filePath, byte[] data)
+        public bool SaveLocalFile(string filePath, byte[] data)
         {
             try
             {
                 System.IO.File.WriteAllBytes(filePath, data);
+                return true;
             }
             catch(Exception ex)
             {
                 Debug.Log(string.Format("Get error when save file '{0}' with error : {1}", filePath, ex.Message));
+                return false;
             }
         }
 
@@ -88,7 +90,7 @@ namespace U3DTools.FileSystem
             SupportBehaviour.instance.m_deleOnUpdate -= OnLoading;
             Debug.AssertFormat(string.IsNullOrEmpty(m_AsyncLoadWWW.error), "OnLoading error : {0}", m_AsyncLoadWWW.error);
 
-            byte[] bytesData = m_AsyncLoadWWW.bytes;
+            byte[] bytesData = string.IsNullOrEmpty(m_AsyncLoadWWW.error) ? m_AsyncLoadWWW.bytes : null;
             m_AsyncLoadWWW.Dispose();
             m_AsyncLoadWWW = null;
 

@@ -48,6 +48,10 @@ namespace U3DTools.FileSystem
                         {
                             continue;
                         }
+                        if (!Path.GetFullPath(string.Format("{0}/{1}", Application.persistentDataPath, theEntry.Name)).StartsWith(Path.GetFullPath(Application.persistentDataPath) + Path.DirectorySeparatorChar))
+                        {
+                            throw new IOException(string.Format("Entry outside of persistent data path : {0}", theEntry.Name));
+                        }
 
                         string directoryName = Path.GetDirectoryName(theEntry.Name);
                         string fileName = Path.GetFileName(theEntry.Name);

@@ -41,6 +41,7 @@ namespace U3DTools.SoundSystem
             m_lstSounds = new List<SoundRefection>();
 
             GameObject objSoundParent = new GameObject("SoundParent");
+            MonoBehaviour.DontDestroyOnLoad(objSoundParent);
             m_objSoundParent = objSoundParent.transform;
 
             U3DTools.Utility.SupportBehaviour.instance.m_deleOnUpdate += OnUpdate;
@@ -84,7 +85,7 @@ namespace U3DTools.SoundSystem
             int idx = -1;
             for (int i = 0; i < m_lstSounds.Count; i++)
             {
-                if (m_lstSounds[i].m_dwSoundID == id)
+                if (m_lstSounds[i].m_dwSoundID == id && m_lstSounds[i].m_bIsBGSound)
                 {
                     idx = i;
                     break;

@@ -21,6 +21,8 @@ namespace ARunGame
             Cameras[m_iAnimateIndex].SetActive(true);
             Animator ani = Cameras[m_iAnimateIndex].GetComponent<Animator>();
             if (!ani) ani = Cameras[m_iAnimateIndex].GetComponentInChildren<Animator>();
+            //刚激活的Animator本帧尚未计算, 先计算一次才有片段信息
+            ani.Update(0f);
             m_fCustomTime = ani.GetCurrentAnimatorClipInfo(0)[0].clip.length;
         }
 

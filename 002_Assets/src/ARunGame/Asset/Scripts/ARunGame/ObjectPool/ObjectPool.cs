@@ -86,6 +86,9 @@ namespace ARunGame
             {
                 Debug.Assert(m_lstActive.Count > 0, "what the fuck");
                 id = m_lstActive[0];
+                //重用最早的物体, 移到末尾
+                m_lstActive.RemoveAt(0);
+                m_lstActive.Add(id);
             }
             else
             {

@@ -100,6 +100,7 @@ namespace ARunGame
             Debug.AssertFormat(m_dicObjectPools.ContainsKey(id), "id : {0} not cached!", id);
             m_dicObjectPools[id].Dispose();
             m_dicObjectPools.Remove(id);
+            m_lstPreLoad.Remove(id);
             return true;
         }
 

@@ -116,7 +116,12 @@ namespace ARunGame
             var charHelper = m_dicChars[id];
             var modelScaner = charHelper.GetComponentInChildren<IModelScanEffect>();
             if (modelScaner == null)
+            {
+                UnLockCharacter(id);
+                if (onOver != null)
+                    onOver();
                 return;
+            }
 
             for (int i = 0; i < charHelper.EntityModels.Length; i++)
                 charHelper.EntityModels[i].SetActive(true);

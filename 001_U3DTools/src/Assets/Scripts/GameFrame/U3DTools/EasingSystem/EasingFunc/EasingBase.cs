@@ -49,7 +49,7 @@ namespace U3DTools.EasingSystem
         public override float GetValue(float time)
         {
             time = CheckTime(time);
-            return (m_fEndValue * time / m_fDuration) + m_fStartValue;
+            return ((m_fEndValue - m_fStartValue) * time / m_fDuration) + m_fStartValue;
         }
     }
 }
@@ -76,7 +76,7 @@ namespace U3DTools.EasingSystem
         {
             time = CheckTime(time);
             time /= m_fDuration;
-            return m_fEndValue * time * time + m_fStartValue;
+            return (m_fEndValue - m_fStartValue) * time * time + m_fStartValue;
         }
     }
 }
@@ -102,11 +102,11 @@ namespace U3DTools.EasingSystem
 
             time /= m_fDuration * 0.5f;
 
-            if (time < 1.0f) return m_fEndValue * 0.5f * time * time + m_fStartValue;
+            if (time < 1.0f) return (m_fEndValue - m_fStartValue) * 0.5f * time * time + m_fStartValue;
 
             time--;
 
-            return -m_fEndValue * 0.5f * (time * (time - 2) - 1) + m_fStartValue;
+            return -(m_fEndValue - m_fStartValue) * 0.5f * (time * (time - 2) - 1) + m_fStartValue;
         }
     }
 }
@@ -126,7 +126,7 @@ namespace U3DTools.EasingSystem
         {
             time = CheckTime(time);
             time /= m_fDuration;
-            return -m_fEndValue * time * (time - 2) + m_fStartValue;
+            return -(m_fEndValue - m_fStartValue) * time * (time - 2) + m_fStartValue;
         }
     }
 }

@@ -948,7 +948,7 @@ namespace ARunGame
                 m_cPlayerCharacterControl.playerControl.SetWallFlag(false, false);
 
                 if (m_cPlayerCharacterControl.playerControl.CheckCanAttack())
-                    m_cPlayerCharacterControl.ResetWeaponPos(m_cPlayerCharacterControl.m_eWallState == eWallState.eWallState_Left ? eEquipDefaultHand.eEquipDefaultHand_Left : eEquipDefaultHand.eEquipDefaultHand_Right);
+                    m_cPlayerCharacterControl.ResetWeaponPos(m_cPlayerCharacterControl.m_eWallState == eWallState.eWallState_Left ? eEquipDefaultHand.eEquipDefaultHand_Right : eEquipDefaultHand.eEquipDefaultHand_Left);
             }
 
             protected override float MoveX()
