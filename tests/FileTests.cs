@@ -70,6 +70,7 @@ namespace ARunGame.Tests
         [Fact]
         public void The_scripts_and_tables_are_unpacked_once_per_version()
         {
+            FieldInfo instance = typeof(InitializationManager).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic);
             // a package that is missing, or that cannot be unpacked beside one that can, leaves the version unsaved
             string streaming = Application.streamingAssetsPath;
             Application.streamingAssetsPath = Application.persistentDataPath;
@@ -80,14 +81,14 @@ namespace ARunGame.Tests
             Assert.True(InitializationManager.instance.CheckNeedInitData());
             Assert.False(InitializationManager.instance.Process);
             Application.streamingAssetsPath = streaming;
-            typeof(InitializationManager).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            instance.SetValue(null, null);
 
             Assert.True(InitializationManager.instance.CheckNeedInitData());
             Assert.False(InitializationManager.instance.Process);
             Assert.True(System.IO.File.Exists(Path.Combine(Application.persistentDataPath, "Lua", "Main.txt")));
 
             // a later start of the game reads the version it saved
-            typeof(InitializationManager).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            instance.SetValue(null, null);
             Assert.False(InitializationManager.instance.CheckNeedInitData());
         }
     }
