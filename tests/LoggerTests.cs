@@ -22,7 +22,7 @@ namespace ARunGame.Tests
             Screen screen = new Screen();
             Debug.logger.logHandler = screen;
             List<string> outs = new List<string>();
-            LoggerManager.instance.OnExcptionOut += outs.Add;
+            LoggerManager.instance.OnExceptionOut += outs.Add;
             Assert.True(LoggerManager.instance.Init((int)LogLevel.LogLevel_Error));
             Assert.False(LoggerManager.instance.Init());
 

@@ -20,18 +20,18 @@ namespace U3DTools.FileSystem
         {
             using (FileStream file = System.IO.File.OpenRead(filePath))
             {
-                return UnzipWithSteam(file);
+                return UnzipWithStream(file);
             }
         }
         public bool UnzipBytesData(byte[] bytes)
         {
             using (MemoryStream memStream = new MemoryStream(bytes))
             {
-                return UnzipWithSteam(memStream);
+                return UnzipWithStream(memStream);
             }
         }
 
-        private bool UnzipWithSteam(Stream stream)
+        private bool UnzipWithStream(Stream stream)
         {
             try
             {

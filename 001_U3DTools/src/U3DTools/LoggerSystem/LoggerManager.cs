@@ -43,9 +43,9 @@ namespace U3DTools.LoggerSystem
             m_defaultHandler = m_logger.logHandler;
         }
 
-        public event Action<string> OnExcptionOut;
+        public event Action<string> OnExceptionOut;
 
-        public bool Init(int logLevel = 3)
+        public bool Init(int logLevel = (int)LogLevel.LogLevel_Log)
         {
             if (m_bInited)
                 return false;
@@ -74,8 +74,8 @@ namespace U3DTools.LoggerSystem
             else if(CheckCanShowLog(logType))
                 m_defaultHandler.LogFormat(logType, context, format, args);
 
-            if (logType == LogType.Exception && OnExcptionOut != null)
-                OnExcptionOut(string.Format(format, args));
+            if (logType == LogType.Exception && OnExceptionOut != null)
+                OnExceptionOut(string.Format(format, args));
         }
         private void AddAssert(string context)
         {
@@ -117,8 +117,8 @@ namespace U3DTools.LoggerSystem
 
         public void LogException(Exception exception, UnityEngine.Object context)
         {
-            if (OnExcptionOut != null)
-                OnExcptionOut(exception.Message);
+            if (OnExceptionOut != null)
+                OnExceptionOut(exception.Message);
             m_defaultHandler.LogException(exception, context);
         }
     }

@@ -35,20 +35,17 @@ namespace U3DTools.StaticData
 
         public void Pull(ref byte t)
         {
-            var s = Pull();
-            t = Convert.ToByte(s);
+            t = Convert.ToByte(Pull());
         }
 
         public void Pull(ref float t)
         {
-            var s = Pull();
-            t = Convert.ToSingle(s);
+            t = Convert.ToSingle(Pull());
         }
 
         public void Pull(ref UInt16 t)
         {
-            var s = Pull();
-            t = Convert.ToUInt16(s);
+            t = Convert.ToUInt16(Pull());
         }
 
         public void Pull(ref bool t)
@@ -60,14 +57,12 @@ namespace U3DTools.StaticData
 
         public void Pull(ref UInt32 t)
         {
-            var s = Pull();
-            t = Convert.ToUInt32(s);
+            t = Convert.ToUInt32(Pull());
         }
 
         public void Pull(ref int t)
         {
-            var s = Pull();
-            t = Convert.ToInt32(s);
+            t = Convert.ToInt32(Pull());
         }
 
         public void Pull(ref string t)
@@ -78,8 +73,7 @@ namespace U3DTools.StaticData
         public void Pull<T>(ref T t) where T : struct
         {
             if (!typeof(T).IsEnum) throw new Exception("T is not enum!");
-            var s = Pull();
-            t = (T)Enum.Parse(typeof(T), s);
+            t = (T)Enum.Parse(typeof(T), Pull());
         }
     }
 }
