@@ -2,7 +2,6 @@ using UnityEngine;
 using U3DTools.UISystem;
 using ARunGame.CurveSystem;
 using U3DTools.TimerSystem;
-using U3DTools.DebugExt;
 using System;
 using U3DTools.Utility;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using U3DTools;
 using U3DTools.Assets;
-using U3DTools.ObjectPool;
 using U3DTools.Utility;
 using UnityEngine;
 using System.Collections.Generic;

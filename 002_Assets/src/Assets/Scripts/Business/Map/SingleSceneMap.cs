@@ -2,7 +2,6 @@ namespace ARunGame
 {
     using System;
     using System.Collections.Generic;
-    using U3DTools.Animate;
     using U3DTools.Assets;
     using U3DTools.TimerSystem;
     using U3DTools.Utility;
