@@ -353,7 +353,7 @@ namespace ARunGame
 					compareNum = playerControl.GetHighestGoldMultiply();
 					break;
 			}
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < SingleSceneData.STAR_COUNT; i++)
 			{
 				if (sCondition != eStarCondition.eStarCondition_Injure && compareNum >= cParams[i])
 				{
@@ -385,7 +385,7 @@ namespace ARunGame
 			SceneStarCalculate(ref sType, data.GetStarParams(), data.StarCondition);
 			Dictionary<string, object> dic1 = new Dictionary<string, object>();
 			dic1.Add("SceneID", m_dwSceneID.ToString());
-			dic1.Add("StarCount", ((int)sType - 3).ToString());
+			dic1.Add("StarCount", ((int)sType - (int)eSceneType.eSceneType_Pass).ToString());
 			TalkingDataHelper.instance.talkingData.OnEvent("ScenePassStarCount", dic1);
 
 			//是否产生三星完成事件(之前没有三星过，并且这次获得了三星)
@@ -395,12 +395,12 @@ namespace ARunGame
 
 			PlayerManager.instance.PassScene(m_dwSceneID, sType);
 			GameDrop drop = (GameDrop)
-				LuaManagerHelper.instance.CallLuaFunc.Invoke("SceneDrop", m_dwSceneID, (int)sType - 3, bCanNewThreeStar, gold);
+				LuaManagerHelper.instance.CallLuaFunc.Invoke("SceneDrop", m_dwSceneID, (int)sType - (int)eSceneType.eSceneType_Pass, bCanNewThreeStar, gold);
 			ProcessDrop(drop);
 
 			//cache the passed sceneStarCount
 			uint dataID = Convert.ToUInt32(LuaManagerHelper.instance.CallLuaFunc.Invoke("GetCacheDataID", "SceneStarCount"));
-			int iValue = (int)sType - 3;
+			int iValue = (int)sType - (int)eSceneType.eSceneType_Pass;
 			UICachedData.instance.SetValue(dataID, iValue);
 			Dispose();
 

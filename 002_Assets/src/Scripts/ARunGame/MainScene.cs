@@ -80,10 +80,10 @@ namespace ARunGame
 
 		public void Init()
 		{
-			if (m_lstCharacterIDs.Count < 5)
+			if (m_lstCharacterIDs.Count < PEDESTAL_COUNT)
 			{
 				int iCount = m_lstCharacterIDs.Count;
-				for(int i = iCount; i < 5; i ++)
+				for(int i = iCount; i < PEDESTAL_COUNT; i ++)
 					m_lstCharacterIDs.Add(0);
 			}
 				
@@ -109,9 +109,9 @@ namespace ARunGame
 				SetRunLightState(helper, false);
 				m_cCharGameObjectControl.InitChar(m_lstCharacterIDs[i], helper);
 			}
-			for (int i = 0; i < 5; i ++)
+			for (int i = 0; i < PEDESTAL_COUNT; i ++)
 			{
-				int iIndex = RepeatIndex(5, m_iEffIndex + i);
+				int iIndex = RepeatIndex(PEDESTAL_COUNT, m_iEffIndex + i);
 				Transform parent = m_cMainHelper.positions[iIndex].transform;
 				int cIndex = RepeatIndex(m_lstCharacterIDs.Count, m_iSelectedIndex + i);
 				uint cID = m_lstCharacterIDs[cIndex];
@@ -222,13 +222,13 @@ namespace ARunGame
 				float fPosZ = f / 0.8f;
 				for (int i = 0; i < m_cMainHelper.positions.Length; i ++)
 				{
-					m_cMainHelper.positions[i].transform.position = m_cMainHelper.positions[RepeatIndex(5, m_iMidPIndex + i)].MoveForward(fPosZ);
+					m_cMainHelper.positions[i].transform.position = m_cMainHelper.positions[RepeatIndex(PEDESTAL_COUNT, m_iMidPIndex + i)].MoveForward(fPosZ);
 				}
 			}).DoDirectly((f) =>
 			              {
-				m_iMidPIndex = RepeatIndex(5, m_iMidPIndex + 1);
+				m_iMidPIndex = RepeatIndex(PEDESTAL_COUNT, m_iMidPIndex + 1);
 				m_iSelectedIndex = RepeatIndex(m_lstCharacterIDs.Count, m_iSelectedIndex - 1);
-				m_iEffIndex = RepeatIndex(5, m_iEffIndex - 1);
+				m_iEffIndex = RepeatIndex(PEDESTAL_COUNT, m_iEffIndex - 1);
 				SetSelectCharacter();
 				m_bMoving = false;
 
@@ -273,13 +273,13 @@ namespace ARunGame
 				float fPosZ = f / 0.8f;
 				for (int i = 0; i < m_cMainHelper.positions.Length; i ++)
 				{
-					m_cMainHelper.positions[i].transform.position = m_cMainHelper.positions[RepeatIndex(5, m_iMidPIndex + i)].MoveBackward(fPosZ);
+					m_cMainHelper.positions[i].transform.position = m_cMainHelper.positions[RepeatIndex(PEDESTAL_COUNT, m_iMidPIndex + i)].MoveBackward(fPosZ);
 				}
 			}).DoDirectly((f) =>
 			              {
-				m_iMidPIndex = RepeatIndex(5, m_iMidPIndex - 1);
+				m_iMidPIndex = RepeatIndex(PEDESTAL_COUNT, m_iMidPIndex - 1);
 				m_iSelectedIndex = RepeatIndex(m_lstCharacterIDs.Count, m_iSelectedIndex + 1);
-				m_iEffIndex = RepeatIndex(5, m_iEffIndex + 1);
+				m_iEffIndex = RepeatIndex(PEDESTAL_COUNT, m_iEffIndex + 1);
 				SetSelectCharacter();
 				m_bMoving = false;
 				

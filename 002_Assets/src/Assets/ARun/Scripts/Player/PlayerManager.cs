@@ -596,9 +596,9 @@ namespace ARunGame
             int oldStar = 0;
             if (this.m_lstPlayerScenes[i].GetSceneType() != eSceneType.eSceneType_Unlocked)
             {
-                oldStar = (int)this.m_lstPlayerScenes[i].GetSceneType() - 3; //所以的Star信息
+                oldStar = (int)this.m_lstPlayerScenes[i].GetSceneType() - (int)eSceneType.eSceneType_Pass; //所以的Star信息
             }
-            int newStar = (int)type - 3;
+            int newStar = (int)type - (int)eSceneType.eSceneType_Pass;
             if (newStar > oldStar)
                 PlayerAchievement.OnAchievement(eAchievementCondition.eAchievementCondition_Scene_Star, 0u, (uint)(newStar - oldStar));
 
