@@ -246,7 +246,7 @@ namespace ARunGame.Tests
         public void The_saved_display_quality_is_in_force_in_both_modes()
         {
             Assert.Equal("Skybox/Day_High", AssetsManager.instance.LoadAsset<Material>(82001).name);
-            Player.SetDisplayQuality((int)eDisplayDuality.eDisplayDuality_Mid);
+            Player.SetDisplayQuality((int)eDisplayQuality.eDisplayQuality_Mid);
             Game.Restart();
             Assert.Equal("Skybox/Day_Mid", AssetsManager.instance.LoadAsset<Material>(82001).name);
             Game.Restart(true);

@@ -84,9 +84,9 @@ namespace ARunGame.Tests
             StaticDataManager.instance.Init();
             Assert.Equal("Skybox/Day_Low", StaticDataHelp.instance.ID2Name(82001));
 
-            PlayerManager.instance.SetDisplayQuality((int)eDisplayDuality.eDisplayDuality_High);
+            PlayerManager.instance.SetDisplayQuality((int)eDisplayQuality.eDisplayQuality_High);
             Assert.Equal("Skybox/Day_High", StaticDataHelp.instance.ID2Name(82001));
-            PlayerManager.instance.SetDisplayQuality((int)eDisplayDuality.eDisplayDuality_Mid);
+            PlayerManager.instance.SetDisplayQuality((int)eDisplayQuality.eDisplayQuality_Mid);
             Assert.Equal("Skybox/Day_Mid", StaticDataHelp.instance.ID2Name(82001));
         }
     }

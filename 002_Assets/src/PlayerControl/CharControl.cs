@@ -80,8 +80,8 @@ return Quaternion.LookRotation(m.GetColumn(2), m.GetColumn(1));
             RaycastHit hit;
             if (GetHit(hits, out hit))
             {
-                float flag = m_v3Movement.x > 0 ? 1 : -1;
-                m_v3Movement.x = flag * (hit.distance - skinWidth);
+                float sign = m_v3Movement.x > 0 ? 1 : -1;
+                m_v3Movement.x = sign * (hit.distance - skinWidth);
             }
         }
 

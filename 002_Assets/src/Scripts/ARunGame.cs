@@ -123,15 +123,15 @@ namespace ARunGame
     public class ResourcesData : U3DTools.StaticData.StaticDataBase<uint, SingleResourceData>
     {
         /// <summary>显示质量 决定加载哪一档资源</summary>
-        private eDisplayDuality m_eDisplayDuality = eDisplayDuality.eDisplayDuality_Low;
+        private eDisplayQuality m_eDisplayQuality = eDisplayQuality.eDisplayQuality_Low;
 
         public ResourcesData(string fileData)
             : base(fileData)
         { }
 
-        public void SetDisplayQuality(eDisplayDuality quality)
+        public void SetDisplayQuality(eDisplayQuality quality)
         {
-            m_eDisplayDuality = quality;
+            m_eDisplayQuality = quality;
         }
 
         public uint[] GetIDs()
@@ -142,13 +142,13 @@ namespace ARunGame
         public string GetResource(uint id)
         {
             UnityEngine.Debug.AssertFormat(m_dicData.ContainsKey(id), "Do not contain key : {0} in resource", id);
-            switch (m_eDisplayDuality)
+            switch (m_eDisplayQuality)
             {
-                case eDisplayDuality.eDisplayDuality_High:
+                case eDisplayQuality.eDisplayQuality_High:
                     return GetValue(id).HighResource;
-                case eDisplayDuality.eDisplayDuality_Mid:
+                case eDisplayQuality.eDisplayQuality_Mid:
                     return GetValue(id).MidResource;
-                case eDisplayDuality.eDisplayDuality_Low:
+                case eDisplayQuality.eDisplayQuality_Low:
                     return GetValue(id).LowResource;
                 default :
                     return string.Empty;
@@ -159,13 +159,13 @@ namespace ARunGame
         {
             uint[] result;
             if (m_dicData.TryMatchValue(out result, delegate(SingleResourceData d){
-                switch (m_eDisplayDuality)
+                switch (m_eDisplayQuality)
                 {
-                    case eDisplayDuality.eDisplayDuality_High:
+                    case eDisplayQuality.eDisplayQuality_High:
                         return d.HighResource == name;
-                    case eDisplayDuality.eDisplayDuality_Mid:
+                    case eDisplayQuality.eDisplayQuality_Mid:
                         return d.MidResource == name;
-                    case eDisplayDuality.eDisplayDuality_Low:
+                    case eDisplayQuality.eDisplayQuality_Low:
                         return d.LowResource == name;
                     default :
                         return false;

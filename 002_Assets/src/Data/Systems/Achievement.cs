@@ -68,16 +68,16 @@ namespace ARunGame
 
 		public void OnAchievement(eAchievementCondition condition, uint _param, uint progress)
 		{   
-			bool flag = false;
+			bool changed = false;
 			for (int i = 0; i < m_lstActiveAchievements.Count; ++i)
 			{
                 if (m_lstActiveAchievements[i].CanChange(condition, _param))
 				{
-					flag = true;
+					changed = true;
 					m_lstActiveAchievements[i].ChangeProgress(progress);
 				}
             }
-			if (flag)
+			if (changed)
 				PlayerManager.instance.SaveFile();
         }
  

@@ -157,11 +157,11 @@ namespace ARunGame
         eEquipDefaultHand_Both,
     }
 
-    public enum eDisplayDuality {
-        eDisplayDuality_None = -1,
-        eDisplayDuality_Low,
-        eDisplayDuality_Mid,
-        eDisplayDuality_High
+    public enum eDisplayQuality {
+        eDisplayQuality_None = -1,
+        eDisplayQuality_Low,
+        eDisplayQuality_Mid,
+        eDisplayQuality_High
     }
 
     public enum eGameGuideEntrance {

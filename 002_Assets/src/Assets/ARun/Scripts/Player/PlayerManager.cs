@@ -67,7 +67,7 @@ namespace ARunGame
             this.m_dicCharacters.Add(4001001, new PlayerCharacter(4001001));
             this.SelectedChatacter = 4001001;
             this.OperationType = eOperationType.eOperationType_Key;
-            this.DisplayQuality = eDisplayDuality.eDisplayDuality_High;
+            this.DisplayQuality = eDisplayQuality.eDisplayQuality_High;
             this.MusicToggle = true;
             PlayerScene s = new PlayerScene(1001001);
             s.ChangeState(eSceneType.eSceneType_Unlocked);
@@ -116,7 +116,7 @@ namespace ARunGame
         /// <summary>
         /// 画面质量
         /// </summary>
-        public eDisplayDuality DisplayQuality { get; private set; }
+        public eDisplayQuality DisplayQuality { get; private set; }
         /// <summary>
         /// 成就
         /// </summary>
@@ -196,7 +196,7 @@ namespace ARunGame
         /// <param name="quality"></param>
         public void SetDisplayQuality(int quality)
         {
-            this.DisplayQuality = (eDisplayDuality)quality;
+            this.DisplayQuality = (eDisplayQuality)quality;
             StaticDataManager.instance.resourcesData.SetDisplayQuality(this.DisplayQuality);
             this.SaveFile();
         }
@@ -759,7 +759,7 @@ namespace ARunGame
             this.SelectedChatacter = CustomConvert.GetUInt32(list);
             this.OperationType = (eOperationType)CustomConvert.GetInt32(list);
             this.MusicToggle = CustomConvert.GetBoolean(list);
-            this.DisplayQuality = (eDisplayDuality)CustomConvert.GetInt32(list);
+            this.DisplayQuality = (eDisplayQuality)CustomConvert.GetInt32(list);
             int values = CustomConvert.GetInt32(list);
             PlayerCharacter storeCharacter;
             for (int i = 0; i < values; i++)
