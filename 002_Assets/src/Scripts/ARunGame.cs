@@ -837,21 +837,18 @@ namespace ARunGame
         public PlayerCharacter GetSpecificCharacter(uint id, byte lv)
         {
             uint exp = levelExpData.GetLevelRequireExp(id, lv);
-            PlayerCharacter _player = new PlayerCharacter(id, exp);
-            return _player;
+            return new PlayerCharacter(id, exp);
         }
 
         public PlayerEquip GetSpecificEquip(uint id, byte lv)
         {
             uint exp = equipLevelExpData.GetLevelRequireExp(id, lv);
-            PlayerEquip _equip = new PlayerEquip(id, exp);
-            return _equip;
+            return new PlayerEquip(id, exp);
         }
 
         public PlayerBadge GetBadge(uint id)
         {
-            PlayerBadge _badge = new PlayerBadge(id);
-            return _badge;
+            return new PlayerBadge(id);
         }
 
         private string GetResourceNameByID(uint id)
@@ -921,7 +918,7 @@ namespace ARunGame
 
         protected override GameDrop GetTaskReward()
         {
-            return (GameDrop)(object)U3DTools.Utility.LuaManagerHelper.instance.CallLuaFunc("AchievementReward", new object[] { RewardID });
+            return (GameDrop)U3DTools.Utility.LuaManagerHelper.instance.CallLuaFunc("AchievementReward", new object[] { RewardID });
         }
 
         public override bool ChangeProgress(uint progress)

@@ -31,12 +31,12 @@ namespace ARunGame
             switch (itemType)
             {
                 case eItemType.Magnet:
-                    time = (float)m_cPlayer.GetMagnetDuration() * 0.001f;
+                    time = m_cPlayer.GetMagnetDuration() * 0.001f;
                     m_cPlayer.CharacterEffect.StartMagnetEffect();
                     break;
                 case eItemType.DoubleGold:
                     m_cPlayer.gameManager.mapManager.SetDoubleGoldState(true);
-                    time = (float)m_cPlayer.GetDoubleGoldDuration() * 0.001f;
+                    time = m_cPlayer.GetDoubleGoldDuration() * 0.001f;
                     break;
                 case eItemType.RushShield:
                     time = System.Convert.ToSingle(U3DTools.Utility.LuaManagerHelper.instance.CallLuaFunc("GetRushShieldTime")) * 0.001f;

@@ -23,7 +23,7 @@ namespace ARunGame
 
         public void PreLoad(GameObject prefab)
         {
-            m_objSelf = GameObject.Instantiate(prefab) as GameObject;
+            m_objSelf = GameObject.Instantiate(prefab);
             m_transSelf = m_objSelf.transform;
             m_animate = m_objSelf.GetComponent<IObjectAnimation>();
             Hide();

@@ -210,7 +210,6 @@ namespace ARunGame
                 }
 
                 Vector3 v3CurrGrid = new Vector3(m_cMonsterControl.m_cGridTargetAble.x, m_cMonsterControl.m_cGridTargetAble.y, m_cMonsterControl.m_cGridTargetAble.z);
-                float v3CurrDist = GameManager.instance.playerControl.CharacterControl.RunDistance;
                 if (v3CurrGrid.x < -20f)
                 {
                     v3CurrGrid.x = -20f;

@@ -169,7 +169,7 @@ namespace ARunGame
 		GameObject InitCharacterModel(uint id, Transform parent)
 		{
 			uint modelID = StaticDataManager.instance.charactersData.GetValue(id).Model;
-			GameObject goModel = GameObject.Instantiate(AssetsManager.instance.LoadAsset<GameObject>(modelID)) as GameObject;
+			GameObject goModel = GameObject.Instantiate(AssetsManager.instance.LoadAsset<GameObject>(modelID));
 			goModel.transform.SetParent(parent);
 			goModel.transform.localPosition = Vector3.zero;
 			goModel.name = string.Format("Character_{0}", id);
@@ -314,7 +314,7 @@ namespace ARunGame
 
 			Timer.instance.CreateTimer(false).DoDirectly((f) =>
 			{
-				eff = GameObject.Instantiate(AssetsManager.instance.LoadAsset<GameObject>(80601), cTrans.position, Quaternion.identity) as GameObject;
+				eff = GameObject.Instantiate(AssetsManager.instance.LoadAsset<GameObject>(80601), cTrans.position, Quaternion.identity);
 				animate.Stop();
 				animate["StartRun"].enabled = true;
 				animate["StartRun"].weight = 1f;
@@ -357,7 +357,7 @@ namespace ARunGame
 					opEffed = true;
 					if (m_cCharGameObjectControl.GetCharHelper(m_lstCharacterIDs[m_iSelectedIndex]).openEffectID != 0)
 					{
-						GameObject openEff = GameObject.Instantiate(AssetsManager.instance.LoadAsset<GameObject>(m_cCharGameObjectControl.GetCharHelper(m_lstCharacterIDs[m_iSelectedIndex]).openEffectID), m_cCharGameObjectControl.GetCharObject(m_lstCharacterIDs[m_iSelectedIndex]).transform.position, Quaternion.identity) as GameObject;
+						GameObject openEff = GameObject.Instantiate(AssetsManager.instance.LoadAsset<GameObject>(m_cCharGameObjectControl.GetCharHelper(m_lstCharacterIDs[m_iSelectedIndex]).openEffectID), m_cCharGameObjectControl.GetCharObject(m_lstCharacterIDs[m_iSelectedIndex]).transform.position, Quaternion.identity);
 						GameObject.Destroy(openEff, m_cCharGameObjectControl.GetCharHelper(m_lstCharacterIDs[m_iSelectedIndex]).openEffectDuration);
 					}
 					animate.Play("ReadyRun");

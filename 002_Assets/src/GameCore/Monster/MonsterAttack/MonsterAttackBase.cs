@@ -21,7 +21,7 @@ namespace ARunGame
         protected Vector3 GetTargetPoint()
         {
             Vector3 tar = GameManager.instance.playerControl.GetAttackTargetPos();
-            tar.z += GameManager.instance.playerControl.GetRealSpeed() * (float)GetTimer() * 0.001f;
+            tar.z += GameManager.instance.playerControl.GetRealSpeed() * GetTimer() * 0.001f;
             return tar;
         }
     }

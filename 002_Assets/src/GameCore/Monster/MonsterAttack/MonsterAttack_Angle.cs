@@ -21,12 +21,12 @@ namespace ARunGame
         public override void FireAttack(GridTargetAble p, uint attack)
         {
             bool bEven = GetCount() % 2 == 0;
-            Vector3 interval = new Vector3(0, (float)m_dwAngle * 0.0001f, 0f);
+            Vector3 interval = new Vector3(0, m_dwAngle * 0.0001f, 0f);
 
             Vector3 startPos = p.GetLocalAttackerPoint();
             
             Vector3 tar = GetIsTrace() ? GetTargetPoint() : GameManager.instance.playerControl.GetAttackTargetPos();
-            float spd = Vector3.Distance(startPos, new Vector3(tar.x, startPos.y, tar.z)) / ((float)GetTimer() * 0.001f);
+            float spd = Vector3.Distance(startPos, new Vector3(tar.x, startPos.y, tar.z)) / (GetTimer() * 0.001f);
             Vector3 rotate = GetIsTrace() ? Quaternion.LookRotation(tar - startPos, Vector3.up).eulerAngles : new Vector3(0, 180f, 0f);
 
             if (bEven)
@@ -37,13 +37,13 @@ namespace ARunGame
             else
             {
                 int i = (GetCount() - 1) / 2;
-                rotate -= (float)i * interval;
+                rotate -= i * interval;
             }
 
             for (int i = 0; i < GetCount(); i++)
             {
-                MonsterBullet_Parabola bullet = new MonsterBullet_Parabola(p.GetTrans(), GetAttackModel(), p.GetWorldAttackerPoint(), rotate + interval * (float)i,
-                    spd, tar.y - startPos.y, (float)GetTimer() * 0.001f, startPos, p.singleSceneMap.GetCurveSystem());
+                MonsterBullet_Parabola bullet = new MonsterBullet_Parabola(p.GetTrans(), GetAttackModel(), p.GetWorldAttackerPoint(), rotate + interval * i,
+                    spd, tar.y - startPos.y, GetTimer() * 0.001f, startPos, p.singleSceneMap.GetCurveSystem());
 
                 bullet.SetAttack(attack);
                 GameManager.instance.bulletControl.FireMonsterBullet(bullet);

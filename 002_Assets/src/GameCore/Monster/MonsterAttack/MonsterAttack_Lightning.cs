@@ -49,7 +49,7 @@ namespace ARunGame
 
         public override void FireAttack(GridTargetAble p, uint attack)
         {
-            float t = (float)m_dwWarningTimer * 0.001f;
+            float t = m_dwWarningTimer * 0.001f;
             Vector3 tar = GameManager.instance.playerControl.GetAttackTargetPos();
             Vector3 point = tar + new Vector3(0f, 0f, GameManager.instance.playerControl.GetRealSpeed() * t * 1.5f);
             point.y = p.y;

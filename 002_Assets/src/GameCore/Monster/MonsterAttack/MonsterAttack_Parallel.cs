@@ -21,12 +21,12 @@ namespace ARunGame
         public override void FireAttack(GridTargetAble p, uint attack)
         {
             bool bEven = GetCount() % 2 == 0;
-            Vector3 interval = new Vector3((float)m_dwInterval * 0.0001f, 0f, 0f);
+            Vector3 interval = new Vector3(m_dwInterval * 0.0001f, 0f, 0f);
 
             Vector3 startPos = p.GetLocalAttackerPoint();
             
             Vector3 tar = GetIsTrace() ? GetTargetPoint() : GameManager.instance.playerControl.GetAttackTargetPos();
-            float spd = Vector3.Distance(startPos, new Vector3(tar.x, startPos.y, tar.z)) / ((float)GetTimer() * 0.001f);
+            float spd = Vector3.Distance(startPos, new Vector3(tar.x, startPos.y, tar.z)) / (GetTimer() * 0.001f);
             Vector3 rotate = GetIsTrace() ? Quaternion.LookRotation(tar - startPos, Vector3.up).eulerAngles : new Vector3(0, 180f, 0f);
 
             Matrix4x4 matrixInterval = Matrix4x4.TRS(startPos, Quaternion.Euler(rotate), Vector3.one);
@@ -57,7 +57,7 @@ namespace ARunGame
                 Vector3 position = matrixPoint.MultiplyPoint3x4(localPosition - new Vector3(0f, 0f, p.z));
 
                 MonsterBullet_Straight bullet = new MonsterBullet_Straight(p.GetTrans(), GetAttackModel(), position, rotate, spd,
-                    (float)GetTimer() * 0.001f, localPosition, p.singleSceneMap.GetCurveSystem());
+                    GetTimer() * 0.001f, localPosition, p.singleSceneMap.GetCurveSystem());
 
                 bullet.SetAttack(attack);
                 GameManager.instance.bulletControl.FireMonsterBullet(bullet);

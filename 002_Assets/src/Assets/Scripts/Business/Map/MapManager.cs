@@ -148,9 +148,7 @@ namespace ARunGame
 			}
 			m_iLastLeftMidID = id;
 			GameObject newObj = ObjectPoolManager.instance.InstantiateObject(m_arrLeftMidDatas[id].ResourceID, pos, Vector3.zero, null, false);
-			MapMidBuilding mmb = new MapMidBuilding(newObj, m_arrLeftMidDatas[id].Length);
-
-			return mmb;
+			return new MapMidBuilding(newObj, m_arrLeftMidDatas[id].Length);
 		}
 
 		public MapMidBuilding GetNewMidRight(int style, Vector3 pos)
@@ -164,8 +162,7 @@ namespace ARunGame
 			}
 			m_iLastRightMidID = id;
 			GameObject newObj = ObjectPoolManager.instance.InstantiateObject(m_arrRightMidDatas[id].ResourceID, pos, Vector3.zero, null, false);
-			MapMidBuilding mmb = new MapMidBuilding(newObj, m_arrRightMidDatas[id].Length);
-			return mmb;
+			return new MapMidBuilding(newObj, m_arrRightMidDatas[id].Length);
 		}
 
 

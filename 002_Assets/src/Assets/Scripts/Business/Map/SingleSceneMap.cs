@@ -338,7 +338,7 @@ namespace ARunGame
             else
                 curveObj = AssetsManager.instance.LoadAsset<GameObject>(data.CureveID);
 
-            GameObject game = (GameObject)GameObject.Instantiate(curveObj);
+            GameObject game = GameObject.Instantiate(curveObj);
             game.transform.SetParent(m_transParent);
             if (endPoint != null)
             {
@@ -362,7 +362,7 @@ namespace ARunGame
             {
                 GridBottom bottom = new GridBottom(this);
                 bottom.SetGrid(offset.x, offset.y + set.lstY[curObj], offset.z + BOTTOM_LENGTH * curObj);
-                bottom.SetLength((uint)(BOTTOM_LENGTH * 10000));
+                bottom.SetLength(BOTTOM_LENGTH * 10000);
                 bottom.SetType(set.lstType[curObj]);
                 bottom.SetResoureceID(StaticDataManager.instance.gridStylesData.GetResourceIDByType(set.lstType[curObj], m_wStyleID));
                 bottom.SetShowFunc(LuaManagerHelper.instance.CallLuaFunc.Invoke("GetShowTable", new object[1] { 0 }));
@@ -888,7 +888,6 @@ namespace ARunGame
         /// <returns></returns>
         public GridTargetAble GetAttackTarget(float z, Transform player)
         {
-            float needZ = z - m_fStartZ;
             GridTargetAble maxImportance =null;
             float maxDistance = 0;
             float distance;

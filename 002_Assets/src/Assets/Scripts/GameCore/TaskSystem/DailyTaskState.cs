@@ -45,14 +45,14 @@ namespace ARunGame
                     {
                         if (RequireParam != 0)
                         {
-                            if ((long)_param != RequireParam)
+                            if (_param != RequireParam)
                                 return false;
                         }
                         break;
                     }
                 case eDailyTaskCondition.eDailyTaskCondition_Boss_Kill:
                     {
-                        if ((long)_param != RequireParam)
+                        if (_param != RequireParam)
                             return false;
                         break;
                     }

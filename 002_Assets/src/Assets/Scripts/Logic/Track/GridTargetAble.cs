@@ -150,7 +150,7 @@ namespace ARunGame
         public uint GetMaxHP() { return m_dwMaxHP; }
         public float GetHPPercent()
         {
-            return (float)m_dwNowHP / (float)m_dwMaxHP;
+            return (float)m_dwNowHP / m_dwMaxHP;
         }
         public void InitHP(uint hp) { m_dwNowHP = m_dwMaxHP = hp; }
         #endregion
